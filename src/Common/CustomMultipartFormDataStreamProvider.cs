@@ -5,7 +5,7 @@ using System.Net.Http.Headers;
 
 namespace PelleVia.Common
 {
-    class CustomMultipartFormDataStreamProvider : MultipartFormDataStreamProvider
+    public class CustomMultipartFormDataStreamProvider : MultipartFormDataStreamProvider
     {
         public CustomMultipartFormDataStreamProvider(string path) : base(path) { }
 
