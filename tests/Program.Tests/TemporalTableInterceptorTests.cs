@@ -34,16 +34,12 @@ namespace PelleVia.Tests
             var workspace = builder.Build(new DbProviderInfo("System.Data.SqlClient", "2012")).Compile()
                 .CreateObjectContext<ObjectContext>(new SqlConnection()).MetadataWorkspace;
             var target = workspace.GetItems<EntityContainer>(DataSpace.SSpace).Single().BaseEntitySets.Single().Scan().BindAs("target");
-            var clauses = new List<DbModificationClause>();
-            foreach (var name in new[] { "Name", "SysStartTime", "SysEndTime" })
-            {
-                var property = target.Variable.Property(name);
-                clauses.Add(DbExpressionBuilder.SetClause(property, property.ResultType.Null()));
-            }
+            var clauses = new[] { "Name", "SysStartTime", "SysEndTime" }.Select(name => target.Variable.Property(name))
+                .Select(property => (DbModificationClause)DbExpressionBuilder.SetClause(property, property.ResultType.Null())).ToList().AsReadOnly();
             var trees = new DbCommandTree[]
             {
-                new DbInsertCommandTree(workspace, DataSpace.SSpace, target, clauses.AsReadOnly(), null),
-                new DbUpdateCommandTree(workspace, DataSpace.SSpace, target, target.Variable.Property("Id").Equal(DbExpression.FromInt32(5)), clauses.AsReadOnly(), null)
+                new DbInsertCommandTree(workspace, DataSpace.SSpace, target, clauses, null),
+                new DbUpdateCommandTree(workspace, DataSpace.SSpace, target, target.Variable.Property("Id").Equal(DbExpression.FromInt32(5)), clauses, null)
             };
             DbInterception.Add(interceptor);
             try
