@@ -72,7 +72,7 @@ namespace PelleVia.EntityFramework
             var setClausesList = new List<DbModificationClause>(modificationClauses);
             // Assumes each clause property is a property expression; a clause of another kind
             // throws here. Name matching is case-sensitive.
-            setClausesList = setClausesList.Where(in_ => !_namesToIgnore.Contains(((DbPropertyExpression)((DbSetClause)in_).Property).Property.Name)).ToList();
+            setClausesList = setClausesList.Where(clause => !_namesToIgnore.Contains(((DbPropertyExpression)((DbSetClause)clause).Property).Property.Name)).ToList();
 
             var setClauses = new System.Collections.ObjectModel.ReadOnlyCollection<DbModificationClause>(setClausesList);
 
