@@ -46,10 +46,8 @@ namespace PelleVia.EntityFramework
 
                     // Command trees cannot be edited, so a new tree is built with the filtered set
                     // clauses and the same target and returning clause.
-                    var insertInterception = new DbInsertCommandTree(insertCommand.MetadataWorkspace, insertCommand.DataSpace,
+                    interceptionContext.Result = new DbInsertCommandTree(insertCommand.MetadataWorkspace, insertCommand.DataSpace,
                         insertCommand.Target, setClauses, insertCommand.Returning);
-
-                    interceptionContext.Result = insertInterception;
                 }
 
                 // An insert result is never an update tree, so at most one branch rewrites the
@@ -59,10 +57,8 @@ namespace PelleVia.EntityFramework
                 {
                     var setClauses = GenerateSetClauses(updateCommand.SetClauses);
 
-                    var updateInterception = new DbUpdateCommandTree(updateCommand.MetadataWorkspace, updateCommand.DataSpace,
+                    interceptionContext.Result = new DbUpdateCommandTree(updateCommand.MetadataWorkspace, updateCommand.DataSpace,
                         updateCommand.Target, updateCommand.Predicate, setClauses, updateCommand.Returning);
-
-                    interceptionContext.Result = updateInterception;
                 }
             }
         }
@@ -74,9 +70,7 @@ namespace PelleVia.EntityFramework
             // throws here. Name matching is case-sensitive.
             setClausesList = setClausesList.Where(clause => !_namesToIgnore.Contains(((DbPropertyExpression)((DbSetClause)clause).Property).Property.Name)).ToList();
 
-            var setClauses = new System.Collections.ObjectModel.ReadOnlyCollection<DbModificationClause>(setClausesList);
-
-            return setClauses;
+            return new System.Collections.ObjectModel.ReadOnlyCollection<DbModificationClause>(setClausesList);
         }
     }
 }
